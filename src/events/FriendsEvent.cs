@@ -1,0 +1,4 @@
+namespace LUFAPI.events
+{
+	public delegate void FriendsEvent(FriendsEventData eData);
+}

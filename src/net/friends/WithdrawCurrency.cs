@@ -1,0 +1,23 @@
+using UnityEngine;
+
+using LUFAPI.application;
+using LUFAPI.events;
+using LUFAPI.connections;
+
+using LUFAPI.net.friends.utils;
+
+namespace LUFAPI.net.friends
+{
+	public class WithdrawCurrency : AFriendsRequest 
+	{
+		public WithdrawCurrency(int value)
+		{
+			create ("withdraw", value.ToString());
+		}
+		
+		protected override void ResponseSuccess(FriendsEventData eData)
+		{
+			base.ResponseSuccess (eData);
+		}
+	}
+}
