@@ -93,15 +93,15 @@ public class StandIn
 	private string stateService(string body, bool isSoap)
 	{
 		string key = ApplicationSettings.STATESERVICE_XOR_KEY;
-		XElement call = isSoap ? XDocument.Parse(body).Descendants().First(e => e.Name.LocalName == "Input").Parent : null;
-		string input = isSoap ? call.Element(call.Name.Namespace + "Input").Value : HttpUtility.ParseQueryString(body)["Input"];
-		string result = XOR.encrypt(stateReply(XDocument.Parse(XOR.dycrypt(input, key)).Root), key);
+		XElement input = isSoap ? XDocument.Parse(body).Descendants().First(e => e.Name.LocalName == "Input") : null;
+		string text = isSoap ? input.Value : HttpUtility.ParseQueryString(body)["Input"];
+		string result = XOR.encrypt(stateReply(XDocument.Parse(XOR.dycrypt(text, key)).Root), key);
 		if (!isSoap)
 		{
 			return ApplicationSettings.XML_HEADER + "<string xmlns=\"http://tempuri.org/\">" + result + "</string>";
 		}
 		XNamespace soap = "http://schemas.xmlsoap.org/soap/envelope/";
-		XName method = call.Name;
+		XName method = input.Parent.Name;
 		return new XDocument(new XElement(soap + "Envelope", new XAttribute(XNamespace.Xmlns + "soap", soap),
 			new XElement(soap + "Body", new XElement(method.Namespace + (method.LocalName + "Response"),
 				new XElement(method.Namespace + (method.LocalName + "Result"), result))))).ToString();
