@@ -142,6 +142,14 @@ public class JobTests
 		request.CallSuccess += e => reply = e;
 		request.startRequest();
 		Assert.Equal("carol", reply.getVal("username"));
+
+		StateServiceEventData failure = null;
+		request.CallFailed += e => failure = e;
+		reply = null;
+		StateService.ServiceURL = "http://127.0.0.1:1/";
+		request.startRequest();
+		Assert.Null(reply);
+		Assert.NotEmpty(failure.ErrorText);
 	}
 
 	[Fact]
@@ -159,6 +167,13 @@ public class JobTests
 		request.CallSuccess += e => reply = e;
 		request.startRequest(ApplicationSettings.CODE_VALIDATION_URL + "GOOD");
 		Assert.Equal("true", reply.getVal("ValidationResult"));
+
+		StateServiceEventData failure = null;
+		request.CallFailed += e => failure = e;
+		reply = null;
+		request.startRequest("http://127.0.0.1:1/");
+		Assert.Null(reply);
+		Assert.NotEmpty(failure.ErrorText);
 	}
 
 	[Theory]

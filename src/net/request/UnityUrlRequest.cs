@@ -127,7 +127,11 @@ namespace LUFAPI.net.request
 		    }
                 }
 
-				if (currentDownload.isDone)
+				if (!string.IsNullOrEmpty(currentDownload.error))
+				{
+					raiseError(currentDownload.error);
+				}
+				else if (currentDownload.isDone)
   				{
   					raiseSuccess(tmpstr);
   				}
@@ -168,7 +172,11 @@ namespace LUFAPI.net.request
 
 			try
   			{
-  				if (currentDownload.isDone)
+				if (!string.IsNullOrEmpty(currentDownload.error))
+				{
+					raiseError(currentDownload.error);
+				}
+				else if (currentDownload.isDone)
   				{
   					raiseSuccess(soapEnvelope.getResult(System.Text.Encoding.UTF8.GetString(currentDownload.bytes)));
   				}
