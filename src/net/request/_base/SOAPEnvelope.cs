@@ -80,9 +80,9 @@ namespace LUFAPI.net.request._base
 
 
 			}
-			catch
+			catch (Exception ex)
 			{
-				r = "";
+				throw new Exception("Invalid SOAP response: " + ex.Message);
 			}
 			return r;
 		}
@@ -137,7 +137,7 @@ namespace LUFAPI.net.request._base
 				{
 					headers = new Hashtable();
 				}
-				headers["Content-Length"] = ToString().Length + "";
+				headers["Content-Length"] = getBytes().Length + "";
 				return headers;
 			}
 			set { headers = value; }
