@@ -95,7 +95,7 @@ public class StandIn
 		string key = ApplicationSettings.STATESERVICE_XOR_KEY;
 		XElement input = isSoap ? XDocument.Parse(body).Descendants().First(e => e.Name.LocalName == "Input") : null;
 		string text = isSoap ? input.Value : HttpUtility.ParseQueryString(body)["Input"];
-		string result = XOR.encrypt(stateReply(XDocument.Parse(XOR.dycrypt(text, key)).Root), key);
+		string result = XOR.encrypt(stateReply(XDocument.Parse(XOR.decrypt(text, key)).Root), key);
 		if (!isSoap)
 		{
 			return ApplicationSettings.XML_HEADER + "<string xmlns=\"http://tempuri.org/\">" + result + "</string>";

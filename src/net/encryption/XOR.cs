@@ -10,7 +10,7 @@ namespace LUFAPI.net.encryption
 			return Convert.ToBase64String(xor(Encoding.UTF8.GetBytes(text), key));
 		}
 
-		public static string dycrypt(string text, string key)
+		public static string decrypt(string text, string key)
 		{
 			return Encoding.UTF8.GetString(xor(Convert.FromBase64String(text), key));
 		}

@@ -103,7 +103,7 @@ namespace LUFAPI.net.request
 			string response = "";
 			try
 			{
-				response = XOR.dycrypt(text, ApplicationSettings.STATESERVICE_XOR_KEY);
+				response = XOR.decrypt(text, ApplicationSettings.STATESERVICE_XOR_KEY);
 			}
 			catch(Exception ex)
 			{

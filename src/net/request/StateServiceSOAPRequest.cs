@@ -64,7 +64,7 @@ namespace LUFAPI.net.request
 
 		protected override void raiseSuccess(string text)
 		{
-			text = XOR.dycrypt(text, ApplicationSettings.STATESERVICE_XOR_KEY);
+			text = XOR.decrypt(text, ApplicationSettings.STATESERVICE_XOR_KEY);
 			base.raiseSuccess(text);
 		}
 
