@@ -54,7 +54,7 @@ namespace LUFAPI.events
 			xmlDoc = new XmlDocument ();
 			xmlDoc.LoadXml (ResponseText);
 
-			rootNode = xmlDoc.SelectSingleNode ("//root");
+			rootNode = xmlDoc.SelectSingleNode ("//" + ApplicationSettings.XML_ROOTNAME);
 			if (rootNode == null) 
 			{
 				rootNode = xmlDoc.SelectSingleNode ("//LEGO");

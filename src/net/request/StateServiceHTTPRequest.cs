@@ -28,7 +28,7 @@ namespace LUFAPI.net.request
 			
 			
 			//START BUILDING CONTENT
-			inputContent = "<?xml version=\"1.0\" encoding=\"utf-8\" ?><" + ApplicationSettings.XML_ROOTNAME + " method=\"" + method + "\">" + Environment.NewLine;
+			inputContent = ApplicationSettings.XML_HEADER + "<" + ApplicationSettings.XML_ROOTNAME + " method=\"" + method + "\">" + Environment.NewLine;
 			
 			
 			foreach(string key in Header.Keys)

@@ -30,7 +30,7 @@ namespace LUFAPI.net.request
 			Url = ApplicationSettings.STATESERVICE_URL;
 
 			// Building xml string
-			string inputXML = "<?xml version=\"1.0\" encoding=\"utf-8\" ?><" + ApplicationSettings.XML_ROOTNAME + " method=\"" + method + "\">" + Environment.NewLine;
+			string inputXML = ApplicationSettings.XML_HEADER + "<" + ApplicationSettings.XML_ROOTNAME + " method=\"" + method + "\">" + Environment.NewLine;
 			foreach (string key in Header.Keys) {
 				inputXML += "<" + key + ">" + Header [key] + "</" + key + ">" + Environment.NewLine;
 			}
