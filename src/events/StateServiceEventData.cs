@@ -148,10 +148,9 @@ namespace LUFAPI.events
 
 		public int getValAsInt(string key)
 		{
-			int val = 0;
 			if (!Data.ContainsKey (key))
 			{
-				return val;	
+				return 0;	
 			}			
 			return int.Parse (Data [key]);
 		}

@@ -33,10 +33,9 @@ namespace LUFAPI.net.friends
 
 		protected void create(string method, string value)
 		{
-			string debugInfo = method;
 			if (ApplicationSettings.DO_DEBUG)
 			{
-				Debug.Log(debugInfo);
+				Debug.Log(method);
 			}
 
 			GameObject _go = new GameObject ();
